@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class GachaEffectRotation : MonoBehaviour {
+
+	public Vector3 speed;
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		gameObject.transform.Rotate (speed * Time.deltaTime);
+	}
+}
