@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using UnityEngine.iOS;
 
 
 
@@ -27,6 +28,14 @@ public class NotifiactionManager : MonoBehaviour
 
     public static void NotificationMessage(string message, DateTime newDate, bool isRepeatDay)
     {
+        LocalNotification notification = new LocalNotification();
+        notification.fireDate = newDate;
+        notification.alertBody = message;
+        if (isRepeatDay)
+        {
+            notification.repeatInterval = CalendarUnit.Day;
+        }
+        NotificationServices.ScheduleLocalNotification(notification);
     }
 
 
@@ -54,6 +63,8 @@ public class NotifiactionManager : MonoBehaviour
 
     public static void CleanNotification()
     {
+        NotificationServices.ClearLocalNotifications();
+        NotificationServices.CancelAllLocalNotifications();
     }
 
 }

@@ -9,11 +9,13 @@ namespace MagicCube
 		public Button dpadBtn;
 
 		void Start(){
-			// Only the touch button is wired here; DpadBtnClick must be hooked up elsewhere, for
-			// example in the inspector.
 			touchBtn.onClick.AddListener(()=>{
                 PersistentSingleton<CommonSound>.Instance.PlayUIClickSound();
 				TouchBtnClick();
+			});
+			dpadBtn.onClick.AddListener(()=>{
+                PersistentSingleton<CommonSound>.Instance.PlayUIClickSound();
+				DpadBtnClick();
 			});
 		}
         public void DpadBtnClick()

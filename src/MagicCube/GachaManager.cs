@@ -50,11 +50,6 @@ namespace MagicCube {
                 Object.Destroy(cube);
             }
         }
-        /// <summary>
-        /// The cap here is the full cubeItems count, including cubes of weight 0. CanCacha and
-        /// checkGachaEnable cap at the weighted count instead, so the two can disagree when some
-        /// cubes have weight 0.
-        /// </summary>
         public bool EnableGacha() {
             var player = PersistentSingleton<GameManager>.Instance.player;
 
@@ -64,7 +59,7 @@ namespace MagicCube {
             }
 
 
-            if (player.ownerCubeIDs.Count >= PersistentSingleton<ConfigManager>.Instance.cubeItems.Count) {
+            if (player.ownerCubeIDs.Count >= GetCanCahcaCount()) {
                 enable = false;
             }
             return enable;
@@ -157,9 +152,9 @@ namespace MagicCube {
                 for (var i = 0; i < randomCubes.Count; i++) {
                     int weight = randomCubes[i].weight;
                     var randomMax = randomMin + weight;
-                    // Example: weights 5 and 3 give a total of 8 and randomValue 0..7. Values 0..5
-                    // pick the first cube (the check is <=) and 6..7 pick the second.
-                    if (randomValue >= randomMin && randomValue <= randomMax) {
+                    // Example: weights 5 and 3 give a total of 8 and randomValue 0..7. Values 0..4
+                    // pick the first cube and 5..7 pick the second.
+                    if (randomValue >= randomMin && randomValue < randomMax) {
                         index = i;
                         break;
                     }

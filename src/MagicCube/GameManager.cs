@@ -80,7 +80,8 @@ namespace MagicCube {
         }
 
         private void Evaluat() {
-
+            setting.isEvaluat = true;
+            saveSettingData();
         }
 
 
@@ -323,7 +324,7 @@ namespace MagicCube {
                 player.getDayGiftTime = DateTime.Now.AddMinutes(DayGiftMinutes);
                 PersistentSingleton<CommonSound>.Instance.PlayUIRewardSound();
 
-                NotifiactionManager.NotificationMessage(PersistentSingleton<LanguageManager>.Instance.getLanguage("InfoUI.giftwait"), player.getDayGiftTime);
+                NotifiactionManager.NotificationMessage(PersistentSingleton<LanguageManager>.Instance.getLanguage("InfoUI.giftwait"), player.getDayGiftTime, false);
                 var rg = UnityEngine.Random.Range((int)dayGiftRange.x, (int)dayGiftRange.y);
                 var rgold = (dayGiftGold + rg) * rate;
                 PersistentSingleton<GameManager>.Instance.addGold(rgold);
@@ -365,7 +366,7 @@ namespace MagicCube {
                 for (var i = 0; i < datas.Count; i++) {
                     int weight = datas[i].weight;
                     var randomMax = randomMin + weight;
-                    if (randomValue >= randomMin && randomValue <= randomMax) {
+                    if (randomValue >= randomMin && randomValue < randomMax) {
                         index = i;
                         break;
                     }
@@ -410,9 +411,7 @@ namespace MagicCube {
         }
 
         void Update() {
-            // GetKey is true on every frame the key is held, so the dialog is opened again each of
-            // those frames.
-            if (Input.GetKey(KeyCode.Escape)) {
+            if (Input.GetKeyDown(KeyCode.Escape)) {
                 PersistentSingleton<UIManager>.Instance.messageUI.open("是否退出游戏？", OnExitApp);
             }
         }

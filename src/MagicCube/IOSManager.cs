@@ -11,8 +11,7 @@ namespace MagicCube {
 
         // Use this for initialization
         void Start() {
-
-
+            Social.localUser.Authenticate(HandleAuthenticated);
         }
 
         /// <summary>
@@ -49,19 +48,15 @@ namespace MagicCube {
             }
         }
         public void ReportProgress(string id, double progress) {
+            Social.ReportProgress(id, progress, HandleProgressReported);
         }
 
         public void ReportScore(int score) {
-
-
-
-
+            Social.ReportScore(score, leaderboardId, HandleScoreReported);
         }
 
         public void ShowLeaderboard() {
-
-
-
+            Social.ShowLeaderboardUI();
         }
 
 

@@ -104,6 +104,11 @@ namespace MagicCube
             {
                 print("share successfully - share result :");
                 print(MiniJSON.jsonEncode(result));
+                PersistentSingleton<LevelManager>.Instance.processTaskShare();
+                if (shareType == ShareType.Gacha)
+                {
+                    PersistentSingleton<GameManager>.Instance.addGold(PersistentSingleton<GachaManager>.Instance.SharePrize);
+                }
             }
             else if (state == ResponseState.Fail)
             {

@@ -1,0 +1,9 @@
+namespace MagicCube
+{
+    public enum AchievementType
+    {
+        Gacha,
+        Collection,
+        LuckWheel
+    }
+}

@@ -1,0 +1,9 @@
+namespace MagicCube
+{
+    public enum LuckType
+    {
+        Gold,
+        Cube,
+        Again
+    }
+}

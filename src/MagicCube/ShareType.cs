@@ -1,0 +1,8 @@
+namespace MagicCube
+{
+    public enum ShareType
+    {
+        Score,
+        Gacha
+    }
+}
