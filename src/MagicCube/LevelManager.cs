@@ -786,24 +786,21 @@ namespace MagicCube
         }
 
         /// <summary>
-        /// Recursion walks up past empty cells to the first occupied one. Moving a cube sets
-        /// isCheckRemove so the new stacking is scanned for matches.
+        /// Walks up past empty cells to the first occupied one and moves it into the empty cell.
+        /// Moving a cube sets isCheckRemove so the new stacking is scanned for matches.
         /// </summary>
         public void findFall(int x, int y)
         {
             int yindex = y + 1;
+            while (yindex < ySize && grids[x, yindex].cube == null)
+            {
+                yindex++;
+            }
             if (yindex < ySize)
             {
-                if (grids[x, yindex].cube != null)
-                {
-                    grids[x, yindex].cube.setGrid(grids[x, y], 0.1f);
-                    grids[x, yindex].cube = null;
-                    isCheckRemove = true;
-                }
-                else
-                {
-                    findFall(x, yindex);
-                }
+                grids[x, yindex].cube.setGrid(grids[x, y], 0.1f);
+                grids[x, yindex].cube = null;
+                isCheckRemove = true;
             }
         }
 
