@@ -407,9 +407,6 @@ namespace UnityEngine
             localRotation = localRotation * Quaternion.Euler(eulers);
         }
 
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-
         public Transform Find(string childName)
         {
             return children.FirstOrDefault(c => c.name == childName);
