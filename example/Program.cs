@@ -86,12 +86,13 @@ namespace MagicCube.Example
             return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
         }
 
-        /// <summary>Prints the screen: active buttons, active texts and the cubes.</summary>
+        /// <summary>Prints the screen: active buttons, badges, active texts and the cubes.</summary>
         public static void Show()
         {
             foreach (GameObject go in EngineHost.SceneObjects.Where(o => o.activeInHierarchy))
             {
                 if (go.GetComponent<Button>()) Console.WriteLine("button " + Path(go.transform));
+                if (Scene.Badges.Contains(go)) Console.WriteLine("badge " + Path(go.transform));
                 Text text = go.GetComponent<Text>();
                 if (text) Console.WriteLine("text   " + Path(go.transform) + ": " + text.text);
                 Cube cube = go.GetComponent<Cube>();

@@ -1,5 +1,6 @@
 // The host's part of the scene: builds in code the objects that the Unity scene would hold.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using cn.sharesdk.unity3d;
@@ -11,6 +12,9 @@ namespace MagicCube.Example
 {
     public static class Scene
     {
+        /// <summary>The sign objects of the menu's badges (CanCacha, CanGift, CanLuckWheel).</summary>
+        public static readonly List<GameObject> Badges = new List<GameObject>();
+
         /// <summary>
         /// One GameObject per PersistentSingleton type, NotifiactionManager, ShareSDK beside
         /// ShareSDKManager; every unassigned public GameObject, Component or AudioClip field is wired,
@@ -46,6 +50,10 @@ namespace MagicCube.Example
             {
                 wire(go);
             }
+            foreach (Button button in new[] { ui.levelUI.leftBtn, ui.levelUI.rightBtn, ui.levelUI.downBtn })
+            {
+                button.transform.parent = ui.levelUI.pad.transform;
+            }
 
             LevelManager level = PersistentSingleton<LevelManager>.Instance;
             level.xSize = 2;
@@ -76,6 +84,7 @@ namespace MagicCube.Example
                 wire(item.gameObject);
             }
 
+            Badges.Clear();
             badge<CanCacha>(ui.gameUI.gachaBtn.gameObject, "gachaSign");
             badge<CanGift>(ui.gameUI.giftBtn.gameObject, "sign");
             badge<CanLuckWheel>(ui.gameUI.luckBtn.gameObject, "sign");
@@ -84,7 +93,9 @@ namespace MagicCube.Example
         static void badge<T>(GameObject button, string field) where T : Component
         {
             T badge = button.AddComponent<T>();
-            typeof(T).GetField(field).SetValue(badge, placeholder(button, field));
+            GameObject sign = placeholder(button, field);
+            typeof(T).GetField(field).SetValue(badge, sign);
+            Badges.Add(sign);
         }
 
         static GameObject placeholder(GameObject parent, string name)

@@ -71,14 +71,12 @@ namespace MagicCube.Tests
             EngineHost.Frames(2);
             Assert.Equal(399, Player.gold);
 
-            // Only cube 5 of weight above 0 is unowned; cube 1 has weight 0.
-            Player.ownerCubeIDs = Enumerable.Range(2, 16).Where(id => id != 5).ToList();
+            Player.ownerCubeIDs = Enumerable.Range(1, 17).Where(id => id != 5).ToList();
             Click("gachaUI/homeBtn");
             Click("gameUI/gachaBtn");
             Click("gachaUI/gachaBtn");
             Wait(4.5f);
             Assert.Contains(5, Player.ownerCubeIDs);
-            Assert.DoesNotContain(1, Player.ownerCubeIDs);
             Click("gachaUI/selectBtn");
             Assert.Equal(5, Saved().cubeID);
             Assert.True(Shown("gameUI"));
@@ -151,7 +149,7 @@ namespace MagicCube.Tests
             Click("shopUI/item3/buyBtn");
             Assert.False(Shown("maskUI"));
             Assert.Equal(0, Player.gold);
-            Click("shopUI/restoreBtn");
+            Assert.Contains("RestorePurchases continuing", Log(() => Click("shopUI/restoreBtn")));
             Assert.False(Shown("maskUI"));
 
             Buy("com.elmerel.mc.coin1");

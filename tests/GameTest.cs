@@ -71,6 +71,16 @@ namespace MagicCube.Tests
 
         protected static void Wait(float seconds) { EngineHost.Wait(seconds); }
 
+        protected static string Log(Action action)
+        {
+            TextWriter old = Console.Out;
+            var log = new StringWriter();
+            Console.SetOut(log);
+            try { action(); }
+            finally { Console.SetOut(old); }
+            return log.ToString();
+        }
+
         /// <summary>Starts a round from the menu with pad or touch controls.</summary>
         protected static void StartRound(bool pad = true)
         {

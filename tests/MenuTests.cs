@@ -104,6 +104,7 @@ namespace MagicCube.Tests
             Click("gameOverUI/continueBtn");
             Click("gameUI/startBtn");
             Assert.True(Shown("taskUI"));
+            Assert.Equal("", Text("levelUI/taskLable"));
         }
 
         [Fact]
@@ -224,13 +225,11 @@ namespace MagicCube.Tests
         public void EscapeAsksThenQuitsOnConfirm()
         {
             Key(KeyCode.Escape);
-            EngineHost.Frame();
             Assert.Equal("是否退出游戏？", Text("messageUI/msgLable"));
             Click("messageUI/cancelBtn");
             Assert.False(Shown("messageUI"));
             Assert.False(EngineHost.QuitRequested);
             Key(KeyCode.Escape);
-            EngineHost.Frame();
             Click("messageUI/okBtn");
             Assert.True(EngineHost.QuitRequested);
         }

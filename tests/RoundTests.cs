@@ -31,23 +31,13 @@ namespace MagicCube.Tests
         {
             ClearWell();
             FillWell(new[] { 0, 1, 0, 1, 0, 1, 0 }, new int[0]);
-            EngineHost.Frames(2);
+            EngineHost.Frame();
         }
 
         static void EndRound()
         {
             Overflow();
             Click("reliveUI/cancelBtn");
-        }
-
-        static string Log(Action action)
-        {
-            TextWriter old = Console.Out;
-            var log = new StringWriter();
-            Console.SetOut(log);
-            try { action(); }
-            finally { Console.SetOut(old); }
-            return log.ToString();
         }
 
         /// <summary>
@@ -88,7 +78,7 @@ namespace MagicCube.Tests
             Click(pad ? "ctrSelectUI/dpadBtn" : "ctrSelectUI/touchBtn");
             Assert.False(Shown("ctrSelectUI"));
             Assert.True(Shown("levelUI"));
-            Assert.Equal(pad, Shown("levelUI/pad"));
+            Assert.Equal(pad, Shown("levelUI/pad/downBtn"));
             Assert.Contains("\"dpad\": " + (pad ? 0 : 1), Saved("setting.json"));
 
             Wait(0.5f);
@@ -98,7 +88,7 @@ namespace MagicCube.Tests
             Assert.Equal(pad ? 0 : 4, Landed());
             if (pad)
             {
-                Click("levelUI/downBtn");
+                Click("levelUI/pad/downBtn");
                 Assert.Equal(4, Landed());
             }
         }

@@ -47,13 +47,14 @@ namespace MagicCube
         }
 
         /// <summary>
-        /// A new round (or a revive) starts without the last round's combo and bonus texts.
+        /// A new round (or a revive) starts without the last round's combo, bonus and task texts.
         /// </summary>
         void OnEnable()
         {
             comboLable.text = string.Empty;
             prizeLable.text = string.Empty;
             cleanAllLable.text = string.Empty;
+            taskLable.text = string.Empty;
         }
 
         public void setScore(int score)

@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     /// <summary>
     /// The host's handle on the engine stand-in: runs frames, holds keys, sends OnApplicationPause
-    /// and unloads the scene. A frame runs Start, Update, coroutines, end-of-frame coroutines, then
-    /// destroys.
+    /// and unloads the scene. A frame runs Start, Update, coroutines, end-of-frame coroutines,
+    /// destroys, then Start of the behaviours activated during the frame.
     /// </summary>
     public static class EngineHost
     {
@@ -41,15 +41,7 @@ namespace UnityEngine
             Time.time = (float)time;
             Input.beginFrame();
 
-            List<MonoBehaviour> fresh;
-            while ((fresh = live().Where(b => !b.started).ToList()).Count > 0)
-            {
-                foreach (MonoBehaviour b in fresh)
-                {
-                    b.started = true;
-                    b.send("Start");
-                }
-            }
+            start();
             foreach (MonoBehaviour b in live().Where(b => b.started).ToList())
             {
                 if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy) b.send("Update");
@@ -71,7 +63,22 @@ namespace UnityEngine
                 destroyNow(o);
             }
             destroyQueue.Clear();
+            start();
             Input.endFrame();
+        }
+
+        /// <summary>Runs Start of each live behaviour that has not started, as Unity does before any input reaches it.</summary>
+        static void start()
+        {
+            List<MonoBehaviour> fresh;
+            while ((fresh = live().Where(b => !b.started).ToList()).Count > 0)
+            {
+                foreach (MonoBehaviour b in fresh)
+                {
+                    b.started = true;
+                    b.send("Start");
+                }
+            }
         }
 
         public static void Frames(int count)

@@ -121,9 +121,10 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The game is its iOS build (Game Center, iOS notifications, the App Store).</summary>
         public static RuntimePlatform platform
         {
-            get { return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer; }
+            get { return RuntimePlatform.IPhonePlayer; }
         }
 
         public static void Quit()
