@@ -326,7 +326,7 @@ namespace UnityEngine
 
         internal void deactivate()
         {
-            EngineHost.coroutines.RemoveAll(c => c.owner == this);
+            StopAllCoroutines();
             if (enabled && awoken) send("OnDisable");
         }
 

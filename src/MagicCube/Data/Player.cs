@@ -1,17 +1,13 @@
 namespace MagicCube.Data {
     using System;
-    using System.Collections;
     using System.Collections.Generic;
-    using System.IO;
     using MoreMountains.Tools;
-    using Newtonsoft.Json;
-    using UnityEngine;
 
     /// <summary>
     /// The player's progress, saved as player.json in persistentDataPath. Dates left at
     /// DateTime.MinValue have passed, so the first gift, wheel and task are available at once.
     /// </summary>
-    public class Player {
+    public class Player : SaveFile {
         public int gold;
         public int level = 1;
         public int experience;
@@ -34,8 +30,8 @@ namespace MagicCube.Data {
         public int taskCurrentCount;
         public Statistics statistics = new Statistics();
 
-        static string FilePath {
-            get { return Path.Combine(Application.persistentDataPath, "player.json"); }
+        protected override string FileName {
+            get { return "player.json"; }
         }
 
         public void addGold(int value) {
@@ -123,19 +119,6 @@ namespace MagicCube.Data {
             if (task != null && task.taskType == TaskType.once && !task.isComplete(taskCurrentCount)) {
                 taskCurrentCount = 0;
             }
-        }
-
-        public IEnumerator save() {
-            File.WriteAllText(FilePath, JsonConvert.SerializeObject(this, Formatting.Indented));
-            yield break;
-        }
-
-        public void load() {
-            if (!File.Exists(FilePath)) {
-                return;
-            }
-            JsonConvert.PopulateObject(File.ReadAllText(FilePath), this,
-                new JsonSerializerSettings { ObjectCreationHandling = ObjectCreationHandling.Replace });
         }
     }
 }
