@@ -121,6 +121,9 @@ namespace MagicCube.Tests
         {
             Player.ownerCubeIDs.Add(17);
             Click("gameUI/cubeBtn");
+            GameObject input = PersistentSingleton<InputManager>.Instance.gameObject;
+            input.SetActive(false);
+            input.SetActive(true);
             Assert.Equal("Classic: the cube you started with.", Text("cubeUI/desLable"));
             Assert.True(Shown("cubeUI/selectBtn"));
 

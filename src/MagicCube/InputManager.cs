@@ -6,9 +6,7 @@ namespace MagicCube {
     /// CubesManager.
     /// </summary>
     public class InputManager : MoreMountains.Tools.PersistentSingleton<InputManager> {
-        void Start() {
-            // Start runs once per object, so handlers removed in OnDisable stay detached if the
-            // object is enabled again.
+        void OnEnable() {
             LeanTouch.OnFingerSwipe += OnFingerSwipe;
             LeanTouch.OnFingerDrag += OnFingerDrag;
             LeanTouch.OnFingerUp += OnFingerUp;

@@ -20,9 +20,14 @@ namespace NORDEREN
         {
             ResourceRequest request = Resources.LoadAsync(name);
 
-            while (request.asset == null)
+            while (!request.isDone)
             {
                 yield return false;
+            }
+            if (request.asset == null)
+            {
+                Debug.LogError("ResManager LoadAsync Error:" + name);
+                yield break;
             }
 
             GameObject obj = Instantiate(request.asset) as GameObject;

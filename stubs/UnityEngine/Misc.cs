@@ -28,6 +28,7 @@ namespace UnityEngine
     public class ResourceRequest
     {
         public Object asset;
+        public bool isDone { get { return true; } }
     }
 
     /// <summary>
