@@ -30,9 +30,7 @@ namespace MagicCube {
         void Start() {
 
         }
-        public
-
-        void open() {
+        public void open() {
             isOpen = true;
             gachaCube.SetActive(true);
             cubePos.SetActive(false);
@@ -41,9 +39,7 @@ namespace MagicCube {
             randomCube.transform.localScale = Vector3.one;
             randomCube.transform.localPosition = Vector3.zero;
         }
-        public
-
-        void close() {
+        public void close() {
             isOpen = false;
             gachaCube.SetActive(false);
             if (cube) {
@@ -176,12 +172,8 @@ namespace MagicCube {
         /// Only checks gold; the deduction happens in doGache after the shake. Draw and home
         /// buttons are hidden for the duration, and ShowInfo shows them again.
         /// </summary>
-        public
-
-        void gacha() {
+        public void gacha() {
             var player = PersistentSingleton<GameManager>.Instance.player;
-
-            List<CubeItem> randomCubes = new List<CubeItem>();
 
             if (player.gold >= gachaCost) {
                 iTween.ShakePosition(randomCube, new Vector3(0.2f, 0.3f, 0), 2f);
@@ -213,7 +205,7 @@ namespace MagicCube {
             cube.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             cube.transform.localPosition = Vector3.zero;
             cube.transform.localRotation = Quaternion.Euler(0f, 35, 0);
-            var rotate = cube.AddComponent<GachaCubeRotation>();
+            cube.AddComponent<GachaCubeRotation>();
             cubePos.SetActive(true);
 
             PersistentSingleton<GameManager>.Instance.addCube(cubeItem.id);
@@ -262,9 +254,7 @@ namespace MagicCube {
         /// <summary>
         /// Uses cubeID from the most recently loaded draw.
         /// </summary>
-        public
-
-        void selectCube() {
+        public void selectCube() {
             setCube(cubeID);
         }
 

@@ -206,7 +206,7 @@ namespace MagicCube
             cube.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
             cube.transform.localPosition = Vector3.zero;
             cube.transform.localRotation = Quaternion.Euler(0, 35, 0);
-            GachaCubeRotation r = cube.AddComponent<GachaCubeRotation>();
+            cube.AddComponent<GachaCubeRotation>();
             cubePos.SetActive(true);
 
             PersistentSingleton<GameManager>.Instance.addCube(data.id);
