@@ -352,7 +352,6 @@ namespace MagicCube {
             if (player.taskId == 0) {
                 player.task = null;
                 List<Task> datas = getCangetTask();
-                int totalNo = datas.Count;
 
                 int _randomWeightTotal = 0;
                 for (var i = 0; i < datas.Count; i++) {

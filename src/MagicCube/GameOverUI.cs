@@ -165,7 +165,7 @@ namespace MagicCube
             if (currentCount < showCount)
             {
                 l_exp = 0;
-                t_exp = (int)PersistentSingleton<ConfigManager>.Instance.getMaxExp(level);
+                t_exp = PersistentSingleton<ConfigManager>.Instance.getMaxExp(level);
                 levelLable.text = level + string.Empty;
                 PersistentSingleton<UIManager>.Instance.UIScaleTo(levelLable.gameObject, 0.5f);
             }
@@ -217,8 +217,8 @@ namespace MagicCube
                 int level = lastLevel + currentCount;
 				// The fill is divided by the level's max experience; a max of 0 would give NaN or
 				// infinity.
-				int tm = PersistentSingleton<ConfigManager>.Instance.getMaxExp(level);
-				expImg.fillAmount = l_exp / tm;
+				int maxExp = PersistentSingleton<ConfigManager>.Instance.getMaxExp(level);
+				expImg.fillAmount = l_exp / maxExp;
                 showLevelTime -= Time.deltaTime;
                 if (showLevelTime <= 0){
                     setNextExpInfo();

@@ -154,7 +154,7 @@ namespace MagicCube
 
             Data.CubeItem def = ConfigManager.Instance.getCubeItemByID(useCubeID);
             cubeName = def.name;
-            InitExportEffect(def);
+            InitExplodeEffect(def);
 
             GameManager.Instance.getNewTask();
             createGrid();
@@ -165,7 +165,7 @@ namespace MagicCube
             UIManager.Instance.taskUI.open(1);
         }
 
-        public void InitExportEffect(Data.CubeItem item)
+        public void InitExplodeEffect(Data.CubeItem item)
         {
             ExplodePooler.GameObjectToPool = GameManager.Instance.getPrefab("explode/" + item.explode);
             ExplodePooler.Init();
@@ -595,7 +595,7 @@ namespace MagicCube
 
                 // bigObj is still at the origin, so these world positions become the local offsets
                 // from pos once parented.
-                GameObject cube = (GameObject) Instantiate(
+                GameObject cube = Instantiate(
                     patterns[color],
                     pos[i],
                     Quaternion.identity
@@ -650,7 +650,7 @@ namespace MagicCube
                     gridBegin.y = gridPos.y + 1 + y * 1;
                     gridBegin.z = gridPos.z;
 
-                    GameObject gridObj = (GameObject) Instantiate(pattern, gridBegin, Quaternion.identity);
+                    GameObject gridObj = Instantiate(pattern, gridBegin, Quaternion.identity);
                     grids[x, y] = gridObj.GetComponent<Grid>();
 
                     gridObj.name = "gird " + x + "_" + y;
@@ -772,7 +772,6 @@ namespace MagicCube
         /// </summary>
         void checkFall()
         {
-            int x = 0;
             for (int xi = 0; xi < xSize; xi++)
             {
                 for (int yi = 0; yi < ySize; yi++)
@@ -810,20 +809,17 @@ namespace MagicCube
         /// </summary>
         public int getGridX(int i)
         {
-            int x = i % 2;
-            return x;
+            return i % 2;
         }
 
         public int getGridY(int i)
         {
-            int y = i / 2;
-            return y;
+            return i / 2;
         }
 
         public int getGridIndex(int x, int y)
         {
-            int index = x + y * 2;
-            return index;
+            return x + y * 2;
         }
 
         string getKey(int x, int y)
@@ -1478,25 +1474,25 @@ namespace MagicCube
         //是否所有的方块都已落下
         public bool isCubeAllStand()
         {
-            int index = 0;
+            int standCount = 0;
             for (int x = 0; x < xSize; x++)
             {
                 for (int y = 0; y < ySize; y++)
                 {
                     if (grids[x, y].cube && grids[x, y].cube.isStand())
                     {
-                        index++;
+                        standCount++;
                     }
                 }
             }
 
             // An empty well counts as all standing.
-            return index >= getCount();
+            return standCount >= getCount();
         }
 
         int getCount()
         {
-            int chk = 0;
+            int count = 0;
 
             for (int x = 0; x < xSize; x++)
             {
@@ -1504,12 +1500,12 @@ namespace MagicCube
                 {
                     if (grids[x, y].cube)
                     {
-                        chk++;
+                        count++;
                     }
                 }
             }
 
-            return chk;
+            return count;
         }
 
         public void OnKeyDonw(KeyCode code)
@@ -1699,7 +1695,7 @@ namespace MagicCube
             // free.
             if (isCheckRemove && isCubeAllStand())
             {
-                bool rc = checkRemove();
+                checkRemove();
                 Grid[,] gs = getFreeGrids();
                 if (isGameOver(gs))
                 {
